@@ -11,6 +11,7 @@ namespace TV
 {
     public class Television {
         private readonly HttpListener listener = new HttpListener();
+        private volatile bool stopped;
         private bool on = true, muted;
         private int volume = 20, channel = 1;
 
@@ -25,11 +26,12 @@ namespace TV
             listener.Start();
             new Thread(() => {
                 try { while (true) Answer(listener.GetContext()); }
-                catch (Exception) when (!listener.IsListening) {}
+                catch (Exception) when (stopped) {}
             }) { IsBackground = true }.Start();
         }
 
         public void Stop() {
+            stopped = true;
             listener.Close();
         }
 
