@@ -74,7 +74,7 @@ namespace PanasonicTVRemote
             try {
                 // Reading Result rethrows any network or HTTP error from the request, so the
                 // response body itself is ignored.
-                if (e.Result == null) { }
+                _ = e.Result;
             }
             catch (Exception) {
                 MessageBox.Show("Could not send command to TV. Check settings!", "ERROR", MessageBoxButton.OK);            
